@@ -10,7 +10,7 @@ class Program
 
         System.Console.Clear();
 
-        if (!File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\FenvoZa Password Manager\\UserData"))
+        if (!File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\FenvoZa Password Manager\\UserData") || new FileInfo(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\FenvoZa Password Manager\\UserData").Length == 0)
         {
             valueFeatch = true;
             Console.Write("Is this your first time running this program? (y/N)" +
@@ -138,7 +138,7 @@ class Program
                         Console.Write(" New account > ");
                         string newUserName = Console.ReadLine() ?? string.Empty;
 
-                        if (programList.Contains(newUserName))
+                        if (programNames.Contains(newUserName))
                         {
                             Console.Write("\n\u001b[31mRepeat!\u001b[0m Press any key to return.\n> ");
                             Console.ReadKey();

@@ -30,6 +30,12 @@ public class ProgramTests
         terminal.Answer("enter your last name.", "Rivers\r");
         terminal.Expect("Welcome, Sam!");
         Assert.Equal(Account, terminal.Lines());
+
+        // The empty data file that a first start stopped before the account was made leaves behind.
+        using var stopped = new Terminal([]);
+        stopped.Answer("Is this your first time running this program?", "y");
+        stopped.PassRobotCheck();
+        stopped.Expect("Let's create a local account for you.");
     }
 
     [Fact]
@@ -67,8 +73,15 @@ public class ProgramTests
 
         terminal.Menu("1");
         terminal.Answer("New account > ", "mail\r");
-        terminal.Expect("Repeat!");
+        terminal.Answer("Repeat!", "x");
         Assert.Equal([.. Account, .. Mail, .. Bank], terminal.Lines());
+
+        terminal.Menu("1");
+        terminal.Answer("New account > ", "samrivers\r");
+        terminal.Answer("New Website > ", "forum.example\r");
+        terminal.Answer("New Password > ", "f-secret\r");
+        terminal.Expect("3       │ samrivers");
+        Assert.Equal([.. Account, .. Mail, .. Bank, "samrivers", "forum.example", "f-secret"], terminal.Lines());
     }
 
     [Fact]

@@ -14,10 +14,10 @@ sealed class Terminal : IDisposable
     readonly Process process;
     int seen;
 
-    public Terminal(params string[] data)
+    public Terminal(string[]? data = null)
     {
         Directory.CreateDirectory(Path.Combine(home, "Documents"));
-        if (data.Length > 0) File.WriteAllLines(DataFile, data);
+        if (data != null) File.WriteAllLines(DataFile, data);
 
         var program = "stty cols 100 rows 30; exec dotnet " + Path.Combine(AppContext.BaseDirectory, "Security.dll");
         var start = new ProcessStartInfo("script", ["-qfec", program, "/dev/null"])
