@@ -6,13 +6,13 @@ class Program
     static void Main(string[] args)
     {
         const string programVersion = "1.0.0 stable";
-        bool valueFeatch = false;
+        bool isFirstRun = false;
 
         System.Console.Clear();
 
         if (!File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\FenvoZa Password Manager\\UserData") || new FileInfo(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\FenvoZa Password Manager\\UserData").Length == 0)
         {
-            valueFeatch = true;
+            isFirstRun = true;
             Console.Write("Is this your first time running this program? (y/N)" +
                 "\n> ");
             if (Console.ReadKey().KeyChar.ToString() == "y")
@@ -84,7 +84,7 @@ class Program
         string userName;
         string userFirstName;
         string userLastName;
-        if (valueFeatch)
+        if (isFirstRun)
         {
             Console.WriteLine("Let's create a local account for you.\n\nFirst, enter your account name. (Note: All spaces will be removed)");
             userName = ReadInput().Replace(" ", "");
