@@ -230,12 +230,12 @@ class Program
                             case "2":
                                 Console.Clear();
                                 Console.WriteLine("Please enter a new first name.");
-                                string newfirstName = ReadInput();
+                                string newFirstName = ReadInput();
                                 Console.Write("Do you really want to make changes? (Y/n)");
                                 if (Console.ReadKey().KeyChar.ToString() == "n") break;
                                 else
                                 {
-                                    userFirstName = newfirstName;
+                                    userFirstName = newFirstName;
                                     programList[1] = userFirstName;
                                     File.WriteAllLines(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\FenvoZa Password Manager\\UserData", programList);
                                     Console.WriteLine("\n\u001b[32mModification successful!\u001b[0m Press any key to return.\n> ");
@@ -245,12 +245,12 @@ class Program
                             case "3":
                                 Console.Clear();
                                 Console.WriteLine("Please enter a new last name.");
-                                string newlastName = ReadInput();
+                                string newLastName = ReadInput();
                                 Console.Write("Do you really want to make changes? (Y/n)");
                                 if (Console.ReadKey().KeyChar.ToString() == "n") break;
                                 else
                                 {
-                                    userLastName = newlastName;
+                                    userLastName = newLastName;
                                     programList[2] = userLastName;
                                     File.WriteAllLines(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\FenvoZa Password Manager\\UserData", programList);
                                     Console.WriteLine("\n\u001b[32mModification successful!\u001b[0m Press any key to return.\n> ");
