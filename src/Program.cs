@@ -161,7 +161,7 @@ class Program
                         Console.WriteLine("────────┼" + new string('─', Console.WindowWidth - 9));
                         for (int i = 0; i < programNames.Length; i++)
                         {
-                            Console.WriteLine("{0, -7} {1}", (i + 1).ToString(), "│ " + programNames[i]);
+                            Console.WriteLine("{0, -7} {1}", (i + 1), "│ " + programNames[i]);
                         }
 
                         Console.WriteLine("\nWhich password do you want to delete? (Use numbers)");
@@ -272,7 +272,7 @@ class Program
                         Console.WriteLine("────────┼" + new string('─', Console.WindowWidth - 9));
                         for (int i = 0; i < programNames.Length; i++)
                         {
-                            Console.WriteLine("{0, -7} {1}", (i + 1).ToString(), "│ " + programNames[i]);
+                            Console.WriteLine("{0, -7} {1}", (i + 1), "│ " + programNames[i]);
                         }
 
                         Console.WriteLine("\nWhich password do you want to view? (Use numbers)");
